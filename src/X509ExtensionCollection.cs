@@ -43,6 +43,26 @@ public class X509ExtensionCollection
     /// <summary>Inner value (without OCTET STRING wrapper) of the key attestation extension 1.3.6.1.4.1.54069.3.1.1.1. If present, the extension is added.</summary>
     public byte[]? KeyAttestate { get; set; }
 
+    /// <summary>Sets whether the keyUsage extension is marked as critical.</summary>
+    public void SetKeyUsageCritical(bool critical) => keyUsageCritical = critical;
+
+    /// <summary>Sets whether the extKeyUsage extension is marked as critical.</summary>
+    public void SetExtendedKeyUsageCritical(bool critical) => extendedKeyUsageCritical = critical;
+
+    /// <summary>Sets whether the subjectAltName extension is marked as critical.</summary>
+    public void SetSubjectAltNameCritical(bool critical) => subjectAltNameCritical = critical;
+
+    /// <summary>Sets basicConstraints (cA, optional pathLenConstraint and criticality), so the extension is created.</summary>
+    public void SetBasicConstraints(bool ca, int? pathLength = null, bool critical = true)
+    {
+        basicConstraintsCa = ca;
+        basicConstraintsPathLength = pathLength;
+        basicConstraintsCritical = critical;
+    }
+
+    /// <summary>Appends a free-form extension, built after basicConstraints and before key attestation.</summary>
+    public void Add(X509Extension extension) => extensions.Add(extension);
+
     /// <summary>Encodes keyUsage flags as a DER BIT STRING.</summary>
     internal static byte[] EncodeKeyUsage(KeyUsageFlags flags)
     {
