@@ -82,4 +82,53 @@ public class X509ExtensionCollectionTests
         Assert.False(collection.IsEmpty);
         Assert.Equal(["2.5.29.14"], collection.Build().Select(e => e.Oid));
     }
+
+    [Fact]
+    public void Build_BasicConstraints_OmitsCaFalseAndWritesPathLengthWhenSet()
+    {
+        var ca = new X509ExtensionCollection();
+        ca.SetBasicConstraints(true, 0);
+        var built = Assert.Single(ca.Build());
+        var decoded = new X509BasicConstraintsExtension(new AsnEncodedData(built.Value), built.Critical);
+        Assert.Equal("2.5.29.19", built.Oid);
+        Assert.True(decoded.Critical);
+        Assert.True(decoded.CertificateAuthority);
+        Assert.True(decoded.HasPathLengthConstraint);
+        Assert.Equal(0, decoded.PathLengthConstraint);
+
+        var endEntity = new X509ExtensionCollection();
+        endEntity.SetBasicConstraints(false);
+        Assert.Equal("3000", Convert.ToHexString(Assert.Single(endEntity.Build()).Value));
+        endEntity.SetBasicConstraints(false, 2);
+        Assert.Equal("3003020102", Convert.ToHexString(Assert.Single(endEntity.Build()).Value));
+    }
+
+    [Fact]
+    public void Build_CriticalitySettersAndFreeFormExtension_AreBuiltInOrder()
+    {
+        var freeForm = new X509Extension("1.2.3.4", true, [0x05, 0x00]);
+        var only = new X509ExtensionCollection();
+        only.Add(freeForm);
+        Assert.False(only.IsEmpty);
+
+        var collection = new X509ExtensionCollection
+        {
+            KeyUsage = KeyUsageFlags.DigitalSignature,
+            KeyAttestate = [0x05, 0x00],
+        };
+        collection.ExtendedKeyUsage.Add("1.3.6.1.5.5.7.3.2");
+        collection.DnsNames.Add("host.example.org");
+        collection.SetKeyUsageCritical(false);
+        collection.SetExtendedKeyUsageCritical(true);
+        collection.SetSubjectAltNameCritical(true);
+        collection.SetBasicConstraints(false, critical: false);
+        collection.Add(freeForm);
+
+        var built = collection.Build();
+
+        Assert.Equal(["2.5.29.15", "2.5.29.37", "2.5.29.17", "2.5.29.19", "1.2.3.4", "1.3.6.1.4.1.54069.3.1.1.1"],
+            built.Select(e => e.Oid));
+        Assert.Equal([false, true, true, false, true, false], built.Select(e => e.Critical));
+        Assert.Same(freeForm, built[4]);
+    }
 }
